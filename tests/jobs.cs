@@ -122,6 +122,7 @@ public class jobs {
 		Assert.InRange( at( "ball" ).position.x, -0.3f, 0.3f );
 		Assert.NotEqual( 0f, at( "ball" ).position.x );
 		Assert.Equal( -4.4f, Camera.main.transform.position.z );
+		Assert.Equal( 1920f / 1080f * 2f, Camera.main.aspect, 3 );
 	}
 	
 	[Fact]

@@ -240,7 +240,7 @@ public class menu : MonoBehaviour {
 		
 		Camera.main.transform.position = new Vector3( 0f, 9.2f, -24.4f );
 		Camera.main.transform.rotation = Quaternion.Euler( 63f, 0f, 0f );
-		Camera.main.aspect = (Screen.currentResolution.width/Screen.currentResolution.height)*2f;
+		Camera.main.aspect = ((float)Screen.currentResolution.width/Screen.currentResolution.height)*2f;
 		Camera.main.backgroundColor = new Color32( 22, 154, 55, 207 );
 		Time.timeScale = 0f;
 		InvokeRepeating( "hideAds", 2f, 1f );
