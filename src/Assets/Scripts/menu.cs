@@ -420,7 +420,7 @@ public class menu : MonoBehaviour {
 	private void unPause() {
 		Time.timeScale = 1f;
 		pauseButon.transform.localScale = new Vector3( 0.1f, 0.1f, 0.1f );
-		pauseButon.transform.transform.position = new Vector3( -6.9f, 1.2f, 2.3f );
+		pauseButon.transform.position = new Vector3( -6.9f, 1.2f, 2.3f );
 		whistle.SetActive( false );
 		back.SetActive( false );
 	}
@@ -477,7 +477,7 @@ public class menu : MonoBehaviour {
 		if( Time.timeScale == 1f ) {
 			Time.timeScale = 0f;
 			pauseButon.transform.localScale = new Vector3( 0.3f, 0.3f, 0.3f );
-			pauseButon.transform.transform.position = new Vector3( 0f, 2f, -2f );
+			pauseButon.transform.position = new Vector3( 0f, 2f, -2f );
 			whistle.SetActive( true );
 			back.SetActive( true );
 		} else {
