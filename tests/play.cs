@@ -6,11 +6,11 @@ using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
-// one test a job of shared/JOBS.md, then the rules that they rest on; driven through the example's table
-public class jobs {
+// one test for each thing the game does, then the rules that they rest on; driven through the example's table
+public class play {
 	StringWriter output = new StringWriter();
 	
-	public jobs () {
+	public play () {
 		File.Delete( "playerprefs.txt" );
 		Console.SetOut( output );
 	}
